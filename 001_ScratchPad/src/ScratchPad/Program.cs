@@ -1,0 +1,18 @@
+using System;
+using System.Windows.Forms;
+using TDGapiDraw;
+using TDBase;
+
+using Microsoft.WindowsCE.Forms;
+
+namespace Starcatcher
+{
+    static class Program
+    {
+        [MTAThread]
+        static void Main()
+        {
+            GameForm.StartGame(new SCGame(), ScreenOrientation.Angle270, false);
+        }
+    }
+}

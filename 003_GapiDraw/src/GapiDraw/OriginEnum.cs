@@ -1,0 +1,10 @@
+ 
+namespace TDGapiDraw
+{
+    public enum OriginEnum
+    {
+        TopLeft = 0,
+        Center = 1,
+        BottomCenter = 2,
+    }
+}
