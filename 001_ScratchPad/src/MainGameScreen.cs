@@ -137,7 +137,7 @@ namespace Starcatcher
 			World.Instance.FirstInit();
 
 			background_ =
-				Cylaren.CreateFastBitmapObjectFromFile("Resources/Background/sunset.jpg", Vector2.Empty, OriginEnum.topleft, 0);
+				Cylaren.CreateFastBitmapObjectFromFile("Resources/Background/sunset.jpg", Vector2.Empty, OriginEnum.TopLeft, 0);
 
 			background_.Visible = true;
 
@@ -352,7 +352,7 @@ namespace Starcatcher
 			base.Init(game);
 
 			FastBitmapObject scoreboard = new FastBitmapObject(SceneManager,"Resources/UI/scoreboard.png",800,480);
-			scoreboard.Origin = OriginEnum.topleft;
+			scoreboard.Origin = OriginEnum.TopLeft;
 			scoreboard.SetColorKey(0,0);
 
 		}

@@ -176,7 +176,7 @@ namespace Starcatcher
         }
     }
 
-    public enum StarTypes
+    public enum StarTypeEnum
     {
         Red = 0,
         Green,

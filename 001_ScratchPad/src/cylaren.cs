@@ -30,7 +30,7 @@ namespace Starcatcher
         public int Timer;
 		public void Init()
 		{
-			this.CharacterGraphic = Cylaren.CreateFastFlippedBitmapObject("Villager", Position, OriginEnum.Bottom_Center, 2);
+			this.CharacterGraphic = Cylaren.CreateFastFlippedBitmapObject("Villager", Position, OriginEnum.BottomCenter, 2);
 
 			this.CharacterGraphic.SetColorKey(0,0);
 			this.CharacterAnimation = Cylaren.screenbase.SceneManager.StartAnimation(this.CharacterGraphic, Idle);
@@ -540,7 +540,7 @@ namespace Starcatcher
 							{
 								Cylaren.DestroyFastAlphaImageObject(ObjectiveStar[i]);
 							}
-							ObjectiveStar[i] = Cylaren.CreateFastAlphaImageObject("Star"+Objective[i], new Vector2(offsetX+i*20,480-20), OriginEnum.Center_Right);
+							ObjectiveStar[i] = Cylaren.CreateFastAlphaImageObject("Star"+Objective[i], new Vector2(offsetX+i*20,480-20), OriginEnum.CenterRight);
 						}
 					}
 				}
@@ -561,7 +561,7 @@ namespace Starcatcher
 							{
 								Cylaren.DestroyFastAlphaImageObject(ObjectiveStar[i]);
 							}
-							ObjectiveStar[i] = Cylaren.CreateFastAlphaImageObject("Star"+Objective[i], new Vector2(offsetX+i*20,480-20), OriginEnum.Center_Right);
+							ObjectiveStar[i] = Cylaren.CreateFastAlphaImageObject("Star"+Objective[i], new Vector2(offsetX+i*20,480-20), OriginEnum.CenterRight);
 						}
 					}
 				}
@@ -576,7 +576,7 @@ namespace Starcatcher
 					Objective[i] = i;
 					if (Objectives > 0)
 					{
-						ObjectiveStar[i] = Cylaren.CreateFastAlphaImageObject("Star"+Objective[i], new Vector2(offsetX+i*20,480-20), OriginEnum.Center_Right);
+						ObjectiveStar[i] = Cylaren.CreateFastAlphaImageObject("Star"+Objective[i], new Vector2(offsetX+i*20,480-20), OriginEnum.CenterRight);
 					}
 				}
 			}
@@ -589,7 +589,7 @@ namespace Starcatcher
 					Objective[i] = i + 3;
 					if (Objectives > 0)
 					{
-						ObjectiveStar[i] = Cylaren.CreateFastAlphaImageObject("Star"+Objective[i], new Vector2(offsetX+i*20,480-20), OriginEnum.Center_Right);
+						ObjectiveStar[i] = Cylaren.CreateFastAlphaImageObject("Star"+Objective[i], new Vector2(offsetX+i*20,480-20), OriginEnum.CenterRight);
 					}
 				}
 			}
@@ -602,7 +602,7 @@ namespace Starcatcher
 					Objective[i] = (int)(Cleanbox.RandomNo() * 7);
 					if (Objectives > 0)
 					{
-						ObjectiveStar[i] = Cylaren.CreateFastAlphaImageObject("Star"+Objective[i], new Vector2(offsetX+i*20,480-20), OriginEnum.Center_Right);
+						ObjectiveStar[i] = Cylaren.CreateFastAlphaImageObject("Star"+Objective[i], new Vector2(offsetX+i*20,480-20), OriginEnum.CenterRight);
 					}
 				}
 			}
@@ -615,7 +615,7 @@ namespace Starcatcher
 					Objective[i] = (int)(Cleanbox.RandomNo() * 7);
 					if (Objectives > 0)
 					{
-						ObjectiveStar[i] = Cylaren.CreateFastAlphaImageObject("Star"+Objective[i], new Vector2(offsetX+i*20,480-20), OriginEnum.Center_Right);
+						ObjectiveStar[i] = Cylaren.CreateFastAlphaImageObject("Star"+Objective[i], new Vector2(offsetX+i*20,480-20), OriginEnum.CenterRight);
 					}
 				}
 				this.Objectives++;

@@ -4,6 +4,7 @@ using TDGapiDraw;
 using TDBase;
 
 using Microsoft.WindowsCE.Forms;
+using ScreenOrientation = Microsoft.WindowsCE.Forms.ScreenOrientation;
 
 namespace Starcatcher
 {

@@ -8,7 +8,7 @@ namespace Starcatcher
 {
     public class SCGame : GDGameBase
     {
-        private string highScoreFile_ = Path.Combine(TDBase.GameBase.Path, "highscore.mgf");
+        private string highScoreFile_ = System.IO.Path.Combine(TDBase.GameBase.Path, "highscore.mgf");
         private static List<int> highScores_ = new List<int>();
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace Starcatcher
             highScores_.Sort();      
 
             //Load the bg sound
-            bgSound_ = new System.Media.SoundPlayer(Path.Combine(GameBase.Path, "Resources/Audio/ingame.wav"));  
+            bgSound_ = new System.Media.SoundPlayer(System.IO.Path.Combine(GameBase.Path, "Resources/Audio/ingame.wav"));  
             bgSound_.Load();
             bgSound_.PlayLooping();
 

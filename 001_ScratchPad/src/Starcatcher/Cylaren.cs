@@ -1,5 +1,4 @@
 using TDGapiDraw;
-using Microsoft.WindowsMobile.DirectX.Direct3D;
 using System.Windows.Forms;
 using Microsoft.WindowsMobile.DirectX;
 using GapiDrawNet;
@@ -92,6 +91,14 @@ namespace Starcatcher
             obj.Origin = OriginEnum.Center;
             obj.Position = position;
             obj.RenderQueue = renderqueue;
+
+            return obj;
+        }
+
+        public static FastAlphaImageObject CreateFastAlphaImageObject(string id, Vector2 position, OriginEnum origin)
+        {
+            FastAlphaImageObject obj = CreateFastAlphaImageObject(id, position, 19);
+            obj.Origin = origin;
 
             return obj;
         }

@@ -1,5 +1,4 @@
 using Microsoft.WindowsMobile.DirectX;
-using Microsoft.WindowsMobile.DirectX.Direct3D;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -18,10 +17,10 @@ namespace TDGapiDraw
         {
             base.Init(gameForm);
             GDGameBase.Graphics = new GraphicsSystem(gameForm, null);
-            if (gameForm.Width != 800 ||
-                gameForm.Height != 480) {
-                WidthScale = gameForm.Width / 800f;
-                HeightScale = gameForm.Height / 480f;
+            if (gameForm.ClientSize.Width != 800 ||
+                gameForm.ClientSize.Height != 480) {
+                WidthScale = gameForm.ClientSize.Width / 800f;
+                HeightScale = gameForm.ClientSize.Height / 480f;
                 GraphicsSystem.WidthScale = GameBase.WidthScale;
                 GraphicsSystem.HeightScale = GameBase.HeightScale;
             }

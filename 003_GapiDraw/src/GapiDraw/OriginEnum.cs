@@ -6,5 +6,6 @@ namespace TDGapiDraw
         TopLeft = 0,
         Center = 1,
         BottomCenter = 2,
+        CenterRight = 3,
     }
 }

@@ -98,6 +98,10 @@ namespace TDGapiDraw
                destLeft -= destWidth / 2;
                destTop -= destHeight;
                break;
+             case OriginEnum.CenterRight:
+               destLeft -= destWidth;
+               destTop -= destHeight / 2;
+               break;
           }
 
          srcRect.Left = (int)(Texcoord.X * Width);

@@ -1,0 +1,8 @@
+ 
+namespace TDGapiDraw
+{
+    public enum GDLayerEnum
+    {
+        UILayer = 1,
+    }
+}
