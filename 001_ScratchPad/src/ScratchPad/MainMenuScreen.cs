@@ -127,7 +127,7 @@ namespace Starcatcher
                     Game.AddScreen(HighScoreScreen.Instance);
                     break;
                 case QuitText:
-                    GameForm.Exit();
+                    Game.SetScreen(SplashScreen.Instance);
                     break;
                 default:
                     break;

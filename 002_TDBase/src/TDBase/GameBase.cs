@@ -15,7 +15,7 @@ namespace TDBase
 {
     public class GameBase
     {
-        public static string Path = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+        public static string Path = System.IO.Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
 
         public GameForm GameForm;
 
