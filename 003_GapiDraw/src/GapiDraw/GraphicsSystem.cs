@@ -66,8 +66,6 @@ namespace TDGapiDraw
             SceneManager.Update(timeElapsed);
         }
 
-        #region Textures
-
         private static string GetFullPath(string fileName)
         {
             return Path.Combine(GameBase.Path, fileName.TrimStart('/'));
@@ -152,10 +150,6 @@ namespace TDGapiDraw
             textures_[id] = mirrored;
         }
 
-        #endregion
-
-        #region Fonts and text
-
         public static void LoadFont(string fileName, Color color)
         {
             LoadFont(fileName, color, 1f);
@@ -194,10 +188,6 @@ namespace TDGapiDraw
             Display.BackBuffer.DrawText((int)(x * WidthScale), (int)(y * HeightScale), text, font, options, (int)(opacity * 255));
         }
 
-        #endregion
-
-        #region Shapes
-
         private static Point ToDisplay(Vector2 position)
         {
             return new Point((int)(position.X * WidthScale), (int)(position.Y * HeightScale));
@@ -234,7 +224,5 @@ namespace TDGapiDraw
                 Display.BackBuffer.DrawLine(rightFrom, rightTo, edgeColor.WithAlpha(alpha), edgeWidth, antialias);
             }
         }
-
-        #endregion
     }
 }
