@@ -236,13 +236,23 @@ namespace GapiDrawNet
             using (Graphics graphics = Graphics.FromImage(image_))
             using (SolidBrush brush = new SolidBrush(Color.FromArgb(opacity, font.Color)))
             {
-                float width = graphics.MeasureString(text, font.SystemFont).Width;
+                SizeF size = graphics.MeasureString(text, font.SystemFont);
+                float width = size.Width * font.WidthScale;
                 float left = x;
                 if (options == DrawTextOptions.Right)
                     left -= width;
                 else if (options != DrawTextOptions.Left)
                     left -= width / 2;
-                graphics.DrawString(text, font.SystemFont, brush, left, y);
+                // libgdiplus scales the glyphs of DrawString under a transform, not the spaces between them:
+                // the line is drawn at the font's own width, then stretched across.
+                using (Bitmap line = new Bitmap((int)size.Width + 1, (int)size.Height + 1))
+                {
+                    using (Graphics lineGraphics = Graphics.FromImage(line))
+                    {
+                        lineGraphics.DrawString(text, font.SystemFont, brush, 0, 0);
+                    }
+                    graphics.DrawImage(line, left, y, line.Width * font.WidthScale, line.Height);
+                }
             }
         }
 
@@ -257,17 +267,20 @@ namespace GapiDrawNet
         }
     }
 
-    // The font image is a placeholder: text is drawn with a system font of this height.
+    // The font image is a placeholder: text is drawn with a system font of this height, its glyphs
+    // widthScale times as wide as the system font's own.
     public class GapiBitmapFont
     {
         public readonly int Height;
         public readonly Color Color;
         internal readonly Font SystemFont;
+        internal readonly float WidthScale;
 
-        public GapiBitmapFont(int height, Color color)
+        public GapiBitmapFont(int height, Color color, float widthScale = 1f)
         {
             Height = height;
             Color = color;
+            WidthScale = widthScale;
             SystemFont = new Font(FontFamily.GenericSansSerif, height, GraphicsUnit.Pixel);
         }
     }

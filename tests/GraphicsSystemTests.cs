@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.IO;
 using GapiDrawNet;
@@ -27,8 +28,29 @@ public class GraphicsSystemTests
         return TestGame.PixelAt(x, y).ToArgb();
     }
 
+    /// <summary>
+    /// The leftmost and rightmost columns, in 800x480 units, that text drawn between top and bottom
+    /// has lit on the black back buffer.
+    /// </summary>
+    private static float[] TextExtent(float top, float bottom)
+    {
+        float left = float.MaxValue, right = float.MinValue;
+        for (int y = (int)(top * GraphicsSystem.HeightScale); y < (int)(bottom * GraphicsSystem.HeightScale); y++)
+        {
+            for (int x = 0; x < GraphicsSystem.Display.BackBuffer.Width; x++)
+            {
+                if (GraphicsSystem.Display.BackBuffer.GetPixel(x, y) != Color.Black.ToArgb())
+                {
+                    left = Math.Min(left, x / GraphicsSystem.WidthScale);
+                    right = Math.Max(right, (x + 1) / GraphicsSystem.WidthScale);
+                }
+            }
+        }
+        return new[] { left, right };
+    }
+
     [Fact]
-    public void BitmapTexturesLoadScaledToTheDisplayFromEitherPathForm()
+    public void BitmapTexturesFromEitherPathFormAndTextScaleToTheDisplay()
     {
         float widthScale = GraphicsSystem.WidthScale;
         float heightScale = GraphicsSystem.HeightScale;
@@ -45,6 +67,16 @@ public class GraphicsSystemTests
 
         Assert.Equal(360, GraphicsSystem.LoadAbsSizeTexture("Resources/UI/dream.png").Width);
         Assert.Equal(100, GraphicsSystem.LoadAlphaTexture("Resources/UI/lite.png").Height);
+
+        GraphicsSystem.Display.BackBuffer.Fill(Color.Black);
+        GraphicsSystem.DrawText(2, "Circle stars of the same colour or shape.", 100, 100, DrawTextOptions.Left);
+        float[] tutorialLine = TextExtent(100, 140);
+        Assert.InRange(tutorialLine[0], 99, 110);
+        Assert.InRange(tutorialLine[1], 400, 700);
+        GraphicsSystem.DrawText(1, "Sorry, Dreamcatcher can only be", 400, 200, DrawTextOptions.Center);
+        float[] centered = TextExtent(200, 240);
+        Assert.InRange(centered[0], 100, 400);
+        Assert.InRange((centered[0] + centered[1]) / 2, 390, 410);
     }
 
     [Fact]

@@ -156,11 +156,12 @@ namespace TDGapiDraw
         }
 
         /// <summary>
-        /// Adds a font as tall as the font image, times scale, on the display.
+        /// Adds a font as tall as the font image, times scale, on the display: its text scales across
+        /// by WidthScale and down by HeightScale, as the bitmap textures do.
         /// </summary>
         public static void LoadFont(string fileName, Color color, float scale)
         {
-            fonts_.Add(new GapiBitmapFont((int)(LoadAbsSizeTexture(fileName).Height * scale * HeightScale), color));
+            fonts_.Add(new GapiBitmapFont((int)(LoadAbsSizeTexture(fileName).Height * scale * HeightScale), color, WidthScale / HeightScale));
         }
 
         public static GapiBitmapFont GetFont(int font)
