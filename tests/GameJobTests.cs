@@ -127,9 +127,11 @@ public class GameJobTests
         Assert.Equal(Color.FromArgb(217, 144, 29).ToArgb(), TestGame.PixelAt(325, 125).ToArgb());
         TestGame.Form.Release(400, 200);
 
-        Assert.True(Scoring.Score > 0);
         Assert.True(MainGameScreen.score.TimerBarCountdown > 0.5f);
-        Assert.Contains("+" + Scoring.Score, TestGame.RisingTexts());
+        List<string> texts = TestGame.RisingTexts();
+        Assert.Contains("ALL CLEAR!", texts);
+        // The sky is clear: 1000 more, with the 100 bonus that the pair's award earned.
+        Assert.Contains("+" + (Scoring.Score - 1100), texts);
         Assert.NotEmpty(MainGameScreen.Instance.SceneManager[4]);
         TestGame.Update(1);
         Assert.DoesNotContain(red, World.Instance.StarList);
@@ -206,7 +208,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void TimeUpLeadsThroughTheScoresBackToAFreshGame()
+    public void TimeUpOrWinningLeadsThroughTheScoresBackToAFreshGame()
     {
         TestGame.StartNewGame();
         Scoring.Score = 99999;
@@ -228,6 +230,10 @@ public class GameJobTests
         Assert.Equal(0, Scoring.Score);
         Assert.True(MainGameScreen.score.TimerBarCountdown > 0.99f);
         Assert.Equal(15, World.Instance.Objectives);
+
+        World.Instance.Objectives = 0;
+        TestGame.Update(1);
+        Assert.True(OnTop(ScoringScreen.Instance));
     }
 
     [Fact]

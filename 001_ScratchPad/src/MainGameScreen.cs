@@ -222,7 +222,7 @@ namespace Starcatcher
 
 			if (allobjectivescompleted) //winner!
 			{
-				Cylaren.screenbase.Game.AddScreen(OrientationFlippedScreen.Instance);
+				Cylaren.screenbase.Game.AddScreen(ScoringScreen.Instance);
 			}
 			else
 				Cylaren.screenbase.Game.AddScreen(GameOverScreen.Instance);

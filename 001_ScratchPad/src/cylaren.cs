@@ -688,6 +688,8 @@ namespace Starcatcher
 
 		public void Terminate()
 		{
+			this.scoringSound_.Dispose();
+
 			foreach (Villager TheVillager in this.VillagerList)
 			{
 				TheVillager.Terminate();

@@ -60,9 +60,9 @@ namespace Starcatcher
                 TimerBarCountdown -= 0.0001f;
                 float time = 1f - TimerBarCountdown;
 
-                TimerTotemBar.Position.Y = 300 + TimerTotemBar.Height * time / GraphicsSystem.HeightScale;
                 if (time < 0f) time = 0f;
                 if (time > 1f) time = 1f;
+                TimerTotemBar.Position.Y = 300 + TimerTotemBar.Height * time / GraphicsSystem.HeightScale;
 
                 TimerTotemBar.Texcoord = new Vector4(0, time, 1, 1);
             }
@@ -94,7 +94,8 @@ namespace Starcatcher
                 NextLevel = (int)(NextLevel * 1.7f);
 
                 //star reward
-                for (int i = 0; i < (int)(Cleanbox.RandomNo() * 3.0f); ++i)
+                int starReward = (int)(Cleanbox.RandomNo() * 3.0f);
+                for (int i = 0; i < starReward; ++i)
                 {
                     World.Instance.CreateRandomStar(World.Instance.FindUnoccupiedStarPosition(new Microsoft.WindowsMobile.DirectX.Vector2(World.Instance.HorizontalRandom(), World.Instance.VerticalSkyRandom())));
                 }

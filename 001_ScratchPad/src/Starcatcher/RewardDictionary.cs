@@ -462,6 +462,7 @@ namespace Starcatcher
                 ComboLogger.Instance.AddCombo("All clear", 1);
                 World.Instance.CreateTextRise("ALL CLEAR!", new Vector2(400, 240), 40);
                 rewardPoints += 1000;
+                score.AddScore(1000);
             }
 
             //Immediately create particle explosion due to star removal for responsiveness
@@ -472,7 +473,7 @@ namespace Starcatcher
                 Cylaren.EffectManager.PlayEffect("StarFade" + emitterSelection, (int)(currentStar.Position.X), (int)(currentStar.Position.Y));
             }
 
-            score.TimerBarCountdown += rewardPoints / 70000f;
+            score.TimerBarCountdown = Math.Min(1.0f, score.TimerBarCountdown + rewardPoints / 70000f);
         }
     }
 }
