@@ -66,7 +66,8 @@ public class TDBaseTests
 
         top.IsModal = false;
         game.Update(TimeSpan.Zero);
-        Assert.Equal(new[] { 1, 2 }, new[] { below.Updates, top.Updates });
+        game.OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+        Assert.Equal(new[] { 1, 2, 1, 2 }, new[] { below.Updates, top.Updates, below.Presses, top.Presses });
 
         game.RemoveScreen(top, true);
         Assert.True(below.IsEnable);

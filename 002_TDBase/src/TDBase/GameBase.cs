@@ -140,7 +140,7 @@ namespace TDBase
         #region Handle input
         public virtual void OnMouseMove(MouseEventArgs e)
         {
-            for (int i = screensToUpdate_.Count - 1; i >= 0; i--)
+            for (int i = 0; i < screensToUpdate_.Count; i++)
             {
                 ScreenBase screen = screensToUpdate_[i];
                 if (screen.IsEnable)
@@ -153,7 +153,7 @@ namespace TDBase
 
         public virtual void OnMouseUp(MouseEventArgs e)
         {
-            for (int i = screensToUpdate_.Count - 1; i >= 0; i--)
+            for (int i = 0; i < screensToUpdate_.Count; i++)
             {
                 ScreenBase screen = screensToUpdate_[i];
                 if (screen.IsEnable)
@@ -166,7 +166,7 @@ namespace TDBase
 
         public virtual void OnMouseDown(MouseEventArgs e)
         {
-            for (int i = screensToUpdate_.Count - 1; i >= 0; i--)
+            for (int i = 0; i < screensToUpdate_.Count; i++)
             {
                 ScreenBase screen = screensToUpdate_[i];
                 if (screen.IsEnable)
@@ -179,7 +179,7 @@ namespace TDBase
 
         public virtual void OnMouseDoubleClick(MouseEventArgs e)
         {
-            for (int i = screensToUpdate_.Count - 1; i >= 0; i--)
+            for (int i = 0; i < screensToUpdate_.Count; i++)
             {
                 ScreenBase screen = screensToUpdate_[i];
                 if (screen.IsEnable)
@@ -192,7 +192,7 @@ namespace TDBase
 
         public virtual void OnKeyDown(KeyEventArgs e)
         {
-            for (int i = screensToUpdate_.Count - 1; i >= 0; i--)
+            for (int i = 0; i < screensToUpdate_.Count; i++)
             {
                 ScreenBase screen = screensToUpdate_[i];
                 if (screen.IsEnable)
@@ -205,7 +205,7 @@ namespace TDBase
 
         public virtual void OnKeyUp(KeyEventArgs e)
         {
-            for (int i = screensToUpdate_.Count - 1; i >= 0; i--)
+            for (int i = 0; i < screensToUpdate_.Count; i++)
             {
                 ScreenBase screen = screensToUpdate_[i];
                 if (screen.IsEnable)

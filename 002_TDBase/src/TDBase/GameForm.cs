@@ -172,6 +172,7 @@ namespace TDBase
                 {
                     Graphics graph = CreateGraphics();
                     graph.Clear(Color.Black);
+                    graph.Dispose();
                     ScreenOrientation prev = SystemSettings.ScreenOrientation;
                     SystemSettings.ScreenOrientation = preferredScreenOrientation_;
                     forceOrientation_ = false;
@@ -179,6 +180,7 @@ namespace TDBase
                 }
                 catch (Exception)
                 {
+                    forceOrientation_ = false;
                 }
 
             }
@@ -274,6 +276,7 @@ namespace TDBase
             if (ticks <500 && ((float)Math.Abs(e.X - previousMouseX_)/(float)Width) <.02f && ((float)Math.Abs(e.Y - previousMouseY_)/(float)Height) < .02f)
             {
                 doubleClick = true;
+                lastClickTime_ -= 500; //a third click starts a new pair
             }
             previousMouseX_ = e.X;
             previousMouseY_ = e.Y;

@@ -104,7 +104,10 @@ namespace TDBase
         {
             foreach(UIElement child in childrens_)
             {
-                child.Draw();
+                if (child.IsVisible)
+                {
+                    child.Draw();
+                }
             }
         }
 

@@ -104,6 +104,7 @@ namespace TDBase
                         if (ticks < 500)
                         {
                             elementOnClick.OnDoubleClick(e);
+                            ticksSinceLastClick -= 500; //a third click starts a new pair
                         }
                     }
                     lastClickElement_ = elementOnClick;
