@@ -137,6 +137,21 @@ public class GraphicsSystemTests
     }
 
     [Fact]
+    public void PlayingAnEffectLeavesTheOriginalsAnimationsOnItsGraphics()
+    {
+        SceneManager scene = new SceneManager(1);
+        AnimatedEffectManager effects = new AnimatedEffectManager(scene);
+        FilledRectangleObject rectangle = Rectangle(scene, 0, Color.Red);
+        AnimatedEffect effect = effects.CreateEffect("fade", rectangle, 0);
+        effect.Add(new AnimationController(new AnimationSet(2, 1).CreateAnimation("fade", 0, 2, 0.1f)));
+
+        AnimatedEffect played = effects.PlayEffect("fade", 100, 100);
+        effect.Update(TimeSpan.FromMilliseconds(60));
+        Assert.Equal(0.5f, rectangle.Texcoord.X);
+        Assert.NotSame(rectangle, played.GraphicsObject);
+    }
+
+    [Fact]
     public void CenterRightOriginPutsTheRightEdgeAtThePosition()
     {
         SceneManager scene = new SceneManager(1);

@@ -23,7 +23,7 @@ namespace TDGapiDraw
         public virtual object Clone()
         {
             Animatable obj = (Animatable)this.MemberwiseClone();
-            obj.GraphicsObject = null;
+            obj.graphicsObject_ = null;
             obj.LinkedListNode = new LinkedListNode<Animatable>(obj);
             return obj;
         }

@@ -91,8 +91,10 @@ namespace TDGapiDraw
         /// </summary>
         public static GapiSurface LoadTexture(string fileName)
         {
-            GapiSurface source = LoadAbsSizeTexture(fileName);
-            return CreateScaledTexture(source, source.Width, source.Height);
+            using (GapiSurface source = LoadAbsSizeTexture(fileName))
+            {
+                return CreateScaledTexture(source, source.Width, source.Height);
+            }
         }
 
         /// <summary>
@@ -100,7 +102,10 @@ namespace TDGapiDraw
         /// </summary>
         public static GapiSurface LoadTexture(string fileName, int width, int height)
         {
-            return CreateScaledTexture(LoadAbsSizeTexture(fileName), width, height);
+            using (GapiSurface source = LoadAbsSizeTexture(fileName))
+            {
+                return CreateScaledTexture(source, width, height);
+            }
         }
 
         public static GapiSurface LoadTexture(string id, string fileName)
@@ -161,7 +166,10 @@ namespace TDGapiDraw
         /// </summary>
         public static void LoadFont(string fileName, Color color, float scale)
         {
-            fonts_.Add(new GapiBitmapFont((int)(LoadAbsSizeTexture(fileName).Height * scale * HeightScale), color, WidthScale / HeightScale));
+            using (GapiSurface image = LoadAbsSizeTexture(fileName))
+            {
+                fonts_.Add(new GapiBitmapFont((int)(image.Height * scale * HeightScale), color, WidthScale / HeightScale));
+            }
         }
 
         public static GapiBitmapFont GetFont(int font)
