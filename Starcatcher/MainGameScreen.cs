@@ -20,12 +20,12 @@ namespace Starcatcher
 
 		public void Init()
 		{
-			Life = (int)(Cleanbox.RandomNo()*1000 + 1000);
+			Life = (int)(MathHelper.RandomNo()*1000 + 1000);
 
-			Velocity.X = Cleanbox.RandomNo()*3 + 5;
-			Velocity.Y = -Cleanbox.RandomNo()*3 + 1;
+			Velocity.X = MathHelper.RandomNo()*3 + 5;
+			Velocity.Y = -MathHelper.RandomNo()*3 + 1;
 
-			Trail[11] = Cleanbox.RandomOffset2D(50) - new Vector2(50,50);
+			Trail[11] = MathHelper.RandomOffset2D(50) - new Vector2(50,50);
 		}
 
 		public void Draw()
@@ -43,7 +43,7 @@ namespace Starcatcher
 		{
 			for (int i=0; i<11; i++)
 			{
-				if (!Cleanbox.InRange(Trail[i], Trail[i+1], 10))
+				if (!MathHelper.InRange(Trail[i], Trail[i+1], 10))
 				{
 					Vector2 length = Trail[i+1] - Trail[i];
 					Trail [i] += length *0.5f;

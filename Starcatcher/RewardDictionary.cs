@@ -16,7 +16,7 @@ namespace Starcatcher
             //Mark stars that are currently inside the polygon for removal
             foreach (Star currentStar in World.Instance.StarList)
             {
-                if (Cleanbox.PointInPoly(currentStar.Position, PointList))
+                if (MathHelper.PointInPoly(currentStar.Position, PointList))
                 {
                     World.Instance.ToBeRemovedStarList.AddLast(currentStar);
                 }
@@ -268,7 +268,7 @@ namespace Starcatcher
             {
                 ComboLogger.Instance.AddCombo("Primary", 1);
                 World.Instance.CreateTextRise("PRIMARY!", averagePosition - effectiveNorm * 40 * effectiveYOffset, 12);
-                World.Instance.CreateStar(6, (int)(Cleanbox.RandomNo() * 5), averagePosition);
+                World.Instance.CreateStar(6, (int)(MathHelper.RandomNo() * 5), averagePosition);
                 rewardPoints += 200;
                 effectiveYOffset++;
             }
@@ -277,7 +277,7 @@ namespace Starcatcher
             {
                 ComboLogger.Instance.AddCombo("Secondary", 1);
                 World.Instance.CreateTextRise("SECONDARY!", averagePosition - effectiveNorm * 40 * effectiveYOffset, 12);
-                World.Instance.CreateStar(6, (int)(Cleanbox.RandomNo() * 5), averagePosition);
+                World.Instance.CreateStar(6, (int)(MathHelper.RandomNo() * 5), averagePosition);
                 rewardPoints += 200;
                 effectiveYOffset++;
             }
@@ -286,8 +286,8 @@ namespace Starcatcher
             {
                 ComboLogger.Instance.AddCombo("SuperRainbow", 1);
                 World.Instance.CreateTextRise("SUPER RAINBOW!", averagePosition - effectiveNorm * 40 * effectiveYOffset, 12);
-                World.Instance.CreateStar(6, (int)(Cleanbox.RandomNo() * 5), averagePosition + Cleanbox.RandomOffset2D(50));
-                World.Instance.CreateStar(6, (int)(Cleanbox.RandomNo() * 5), averagePosition + Cleanbox.RandomOffset2D(50));
+                World.Instance.CreateStar(6, (int)(MathHelper.RandomNo() * 5), averagePosition + MathHelper.RandomOffset2D(50));
+                World.Instance.CreateStar(6, (int)(MathHelper.RandomNo() * 5), averagePosition + MathHelper.RandomOffset2D(50));
                 rewardPoints += 1000;
                 effectiveYOffset++;
             }
@@ -295,8 +295,8 @@ namespace Starcatcher
             {
                 ComboLogger.Instance.AddCombo("UltimateRainbow", 1);
                 World.Instance.CreateTextRise("ULTIMATE RAINBOW!", averagePosition - effectiveNorm * 40 * effectiveYOffset, 12);
-                World.Instance.CreateStar(6, (int)(Cleanbox.RandomNo() * 5), averagePosition + Cleanbox.RandomOffset2D(50));
-                World.Instance.CreateStar(6, (int)(Cleanbox.RandomNo() * 5), averagePosition + Cleanbox.RandomOffset2D(50));
+                World.Instance.CreateStar(6, (int)(MathHelper.RandomNo() * 5), averagePosition + MathHelper.RandomOffset2D(50));
+                World.Instance.CreateStar(6, (int)(MathHelper.RandomNo() * 5), averagePosition + MathHelper.RandomOffset2D(50));
                 rewardPoints += 1500;
                 effectiveYOffset++;
             }
@@ -307,7 +307,7 @@ namespace Starcatcher
                 ComboLogger.Instance.AddCombo("RedBlue", 1);
                 ComboLogger.Instance.AddCombo("PrimaryCombine", 1);
                 ComboLogger.Instance.AddCombo("Combine", 1);
-                World.Instance.CreateStar(4, (int)(Cleanbox.RandomNo() * 5), averagePosition);
+                World.Instance.CreateStar(4, (int)(MathHelper.RandomNo() * 5), averagePosition);
                 colorBonus = true;
             }
             //Red + Green = Yellow
@@ -316,7 +316,7 @@ namespace Starcatcher
                 ComboLogger.Instance.AddCombo("RedGreen", 1);
                 ComboLogger.Instance.AddCombo("PrimaryCombine", 1);
                 ComboLogger.Instance.AddCombo("Combine", 1);
-                World.Instance.CreateStar(5, (int)(Cleanbox.RandomNo() * 5), averagePosition);
+                World.Instance.CreateStar(5, (int)(MathHelper.RandomNo() * 5), averagePosition);
                 colorBonus = true;
             }
             //Blue + Green = Cyan
@@ -325,7 +325,7 @@ namespace Starcatcher
                 ComboLogger.Instance.AddCombo("BlueGreen", 1);
                 ComboLogger.Instance.AddCombo("PrimaryCombine", 1);
                 ComboLogger.Instance.AddCombo("Combine", 1);
-                World.Instance.CreateStar(3, (int)(Cleanbox.RandomNo() * 5), averagePosition);
+                World.Instance.CreateStar(3, (int)(MathHelper.RandomNo() * 5), averagePosition);
                 colorBonus = true;
             }
             //Cyan + Magenta = Blue
@@ -334,7 +334,7 @@ namespace Starcatcher
                 ComboLogger.Instance.AddCombo("CyanMagenta", 1);
                 ComboLogger.Instance.AddCombo("SecondaryCombine", 1);
                 ComboLogger.Instance.AddCombo("Combine", 1);
-                World.Instance.CreateStar(2, (int)(Cleanbox.RandomNo() * 5), averagePosition);
+                World.Instance.CreateStar(2, (int)(MathHelper.RandomNo() * 5), averagePosition);
                 colorBonus = true;
             }
             //Magenta + Yellow = Green
@@ -343,7 +343,7 @@ namespace Starcatcher
                 ComboLogger.Instance.AddCombo("YellowMagenta", 1);
                 ComboLogger.Instance.AddCombo("SecondaryCombine", 1);
                 ComboLogger.Instance.AddCombo("Combine", 1);
-                World.Instance.CreateStar(0, (int)(Cleanbox.RandomNo() * 5), averagePosition);
+                World.Instance.CreateStar(0, (int)(MathHelper.RandomNo() * 5), averagePosition);
                 colorBonus = true;
             }
             //Yellow + Cyan = Red
@@ -352,7 +352,7 @@ namespace Starcatcher
                 ComboLogger.Instance.AddCombo("YellowCyan", 1);
                 ComboLogger.Instance.AddCombo("SecondaryCombine", 1);
                 ComboLogger.Instance.AddCombo("Combine", 1);
-                World.Instance.CreateStar(1, (int)(Cleanbox.RandomNo() * 5), averagePosition);
+                World.Instance.CreateStar(1, (int)(MathHelper.RandomNo() * 5), averagePosition);
                 colorBonus = true;
             }
 
@@ -419,7 +419,7 @@ namespace Starcatcher
                 bool clusterCheck = true;
                 foreach (Star currentStar in World.Instance.ToBeRemovedStarList)
                 {
-                    if (!Cleanbox.InRange(currentStar.Position, averagePosition, 120))
+                    if (!MathHelper.InRange(currentStar.Position, averagePosition, 120))
                         clusterCheck = false;
                 }
 
@@ -469,7 +469,7 @@ namespace Starcatcher
             //And randomize the explosion effect to give some variety
             foreach (Star currentStar in World.Instance.ToBeRemovedStarList)
             {
-                int emitterSelection = (int)(Cleanbox.RandomNo() * 3);
+                int emitterSelection = (int)(MathHelper.RandomNo() * 3);
                 Cylaren.EffectManager.PlayEffect("StarFade" + emitterSelection, (int)(currentStar.Position.X), (int)(currentStar.Position.Y));
             }
 

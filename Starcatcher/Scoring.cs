@@ -94,16 +94,16 @@ namespace Starcatcher
                 NextLevel = (int)(NextLevel * 1.7f);
 
                 //star reward
-                int starReward = (int)(Cleanbox.RandomNo() * 3.0f);
+                int starReward = (int)(MathHelper.RandomNo() * 3.0f);
                 for (int i = 0; i < starReward; ++i)
                 {
                     World.Instance.CreateRandomStar(World.Instance.FindUnoccupiedStarPosition(new Microsoft.WindowsMobile.DirectX.Vector2(World.Instance.HorizontalRandom(), World.Instance.VerticalSkyRandom())));
                 }
 
                 //villager or building reward
-                if (Cleanbox.RandomNo() < 0.7f || World.Instance.VillagerList.Count > 10)
+                if (MathHelper.RandomNo() < 0.7f || World.Instance.VillagerList.Count > 10)
                 {
-                    int BuildingChoice = (int)(Cleanbox.RandomNo() * Building.BuildingName.Count);
+                    int BuildingChoice = (int)(MathHelper.RandomNo() * Building.BuildingName.Count);
 
                     if (VillagerRewardTextSuppression <= 0)
                     {

@@ -36,7 +36,7 @@ namespace Starcatcher
 
 		public void AddPoint(Vector2 point)
 		{
-			if (this.PointList.Count > 0 && Cleanbox.InRange(point, this.LastPoint, this.Spacing) == true)
+			if (this.PointList.Count > 0 && MathHelper.InRange(point, this.LastPoint, this.Spacing) == true)
 			{
 				// Ignore, too close to another point
 			}

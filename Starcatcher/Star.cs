@@ -22,15 +22,15 @@ namespace Starcatcher
 
 		public void Init()
 		{						
-			Life = (int)(Cleanbox.RandomNo()*1200 + 1200);
+			Life = (int)(MathHelper.RandomNo()*1200 + 1200);
 			StarGraphic = Cylaren.CreateFastAlphaImageObject("Star" +Type, Position, 2);
 			StarShapeGraphic = Cylaren.CreateFastAlphaImageObject("StarShape" +Shape, Position, 2);
 
-			int i = (int)(Cleanbox.RandomNo()*3);
+			int i = (int)(MathHelper.RandomNo()*3);
 			NewlyAppearedHalo = 
 				Cylaren.CreateFastAlphaImageObject("NewlyAppeared" +i, Position, 3);
 
-			NewlyAppeared = 80 + (int)(Cleanbox.RandomNo()*20);
+			NewlyAppeared = 80 + (int)(MathHelper.RandomNo()*20);
 
 			FadeIn = 0;
 

@@ -16,7 +16,7 @@ namespace Starcatcher
 
         public void Init()
         {
-            Life = 50 + (int)(Cleanbox.RandomNo() * 20);
+            Life = 50 + (int)(MathHelper.RandomNo() * 20);
             this.Opacity = 1.0f;
         }
 

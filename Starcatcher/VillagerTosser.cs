@@ -34,7 +34,7 @@ namespace Starcatcher
 		{
 			foreach (Villager TheVillager in World.Instance.VillagerList)
 			{
-				if (Cleanbox.Within( MainGameScreen.MousePos, 
+				if (MathHelper.Within( MainGameScreen.MousePos, 
 									TheVillager.Position + new Vector2(-35, -60),
 									TheVillager.Position + new Vector2(35,10)) == true)
 				{

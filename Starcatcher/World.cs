@@ -59,8 +59,8 @@ namespace Starcatcher
 				Timer--;
 				if (Timer <= 0)
 				{
-					Action = (int)(Cleanbox.RandomNo() * 3.0f);
-					Timer = (int)(Cleanbox.RandomNo() * 40.0f + 10.0f);
+					Action = (int)(MathHelper.RandomNo() * 3.0f);
+					Timer = (int)(MathHelper.RandomNo() * 40.0f + 10.0f);
 
 					if (Action == (int)VillagerActions.Idle)
                     {
@@ -211,13 +211,13 @@ namespace Starcatcher
 			{
 				if (NumTries > 0)
 				{
-					TestPosition = originalposition + Cleanbox.RandomOffset2D(70.0f);
+					TestPosition = originalposition + MathHelper.RandomOffset2D(70.0f);
 				}
 				bool haveconflict = false;
 				foreach (Star TheStar in this.StarList)
 				{
 					if (this.ToBeRemovedStarList.Contains(TheStar) == false &&
-						Cleanbox.Within(TestPosition, 
+						MathHelper.Within(TestPosition, 
 										TheStar.Position + new Vector2(-STAR_SEPARATION_DISTANCE, -STAR_SEPARATION_DISTANCE),
 										TheStar.Position + new Vector2(STAR_SEPARATION_DISTANCE, STAR_SEPARATION_DISTANCE)) == true)
 					{
@@ -230,7 +230,7 @@ namespace Starcatcher
 				{
 					foreach (Star TheStar in this.ToBeAddedStarList)
 					{
-						if (Cleanbox.Within(TestPosition,
+						if (MathHelper.Within(TestPosition,
 											TheStar.Position + new Vector2(-STAR_SEPARATION_DISTANCE,-STAR_SEPARATION_DISTANCE),
 											TheStar.Position + new Vector2(STAR_SEPARATION_DISTANCE,STAR_SEPARATION_DISTANCE)) == true)
 						{
@@ -243,7 +243,7 @@ namespace Starcatcher
 						foreach (FutureStar TheStar in this.FutureStarList)
 						{
 							if (TheStar.isFading == false &&
-								Cleanbox.Within(TestPosition, 
+								MathHelper.Within(TestPosition, 
 												TheStar.Position + new Vector2(-STAR_SEPARATION_DISTANCE,-STAR_SEPARATION_DISTANCE),
 												TheStar.Position + new Vector2(STAR_SEPARATION_DISTANCE,STAR_SEPARATION_DISTANCE)) == true)
 							{
@@ -265,13 +265,13 @@ namespace Starcatcher
 		public Star CreateRandomStar(Vector2 position)
 		{
 			int Type = 0;
-			int Shape = (int)(Cleanbox.RandomNo() * 5);
+			int Shape = (int)(MathHelper.RandomNo() * 5);
 			if (Shape == 5)
 			{
 				Shape = 4;
 			}
 
-			int temp = (int)(Cleanbox.RandomNo() * 100);
+			int temp = (int)(MathHelper.RandomNo() * 100);
 			if (temp < 16)
 			{
 				Type = (int)StarTypeEnum.Red;
@@ -478,8 +478,8 @@ namespace Starcatcher
 
 			for (int i = 0; i < 3; i++)
 			{
-                Instance.CreateFutureStar((int)(Cleanbox.RandomNo() * 7),
-                                        (int)(Cleanbox.RandomNo() * 5),
+                Instance.CreateFutureStar((int)(MathHelper.RandomNo() * 7),
+                                        (int)(MathHelper.RandomNo() * 5),
 										new Vector2(Instance.HorizontalRandom(),
 													Instance.VerticalSkyRandom()));
 			}
@@ -533,7 +533,7 @@ namespace Starcatcher
 				{
 					for (int i = 0; i < 2; i++)
 					{
-						Objective[i] = (int)(Cleanbox.RandomNo() * 3 * 1);
+						Objective[i] = (int)(MathHelper.RandomNo() * 3 * 1);
 						if (Objectives > 0)
 						{
 							if (ObjectiveStar[i] != null)
@@ -554,7 +554,7 @@ namespace Starcatcher
 				{
 					for (int i = 0; i < 2; i++)
 					{
-						Objective[i] = (int)(Cleanbox.RandomNo() * 3) + 3;
+						Objective[i] = (int)(MathHelper.RandomNo() * 3) + 3;
 						if (Objectives > 0)
 						{
 							if (ObjectiveStar[i] != null)
@@ -599,7 +599,7 @@ namespace Starcatcher
 
 				for (int i = 0; i < 4; i++)
 				{
-					Objective[i] = (int)(Cleanbox.RandomNo() * 7);
+					Objective[i] = (int)(MathHelper.RandomNo() * 7);
 					if (Objectives > 0)
 					{
 						ObjectiveStar[i] = Cylaren.CreateFastAlphaImageObject("Star"+Objective[i], new Vector2(offsetX+i*20,480-20), OriginEnum.CenterRight);
@@ -612,7 +612,7 @@ namespace Starcatcher
 
 				for (int i = 0; i < 5; i++)
 				{
-					Objective[i] = (int)(Cleanbox.RandomNo() * 7);
+					Objective[i] = (int)(MathHelper.RandomNo() * 7);
 					if (Objectives > 0)
 					{
 						ObjectiveStar[i] = Cylaren.CreateFastAlphaImageObject("Star"+Objective[i], new Vector2(offsetX+i*20,480-20), OriginEnum.CenterRight);
@@ -627,8 +627,8 @@ namespace Starcatcher
 			this.TimeToNextShootingStar--;
 			if (this.TimeToNextShootingStar < 0)
 			{
-				this.TimeToNextShootingStar = (int)(Cleanbox.RandomNo() * 300 + 300);
-				int count = (int)(Cleanbox.RandomNo() * 4);
+				this.TimeToNextShootingStar = (int)(MathHelper.RandomNo() * 300 + 300);
+				int count = (int)(MathHelper.RandomNo() * 4);
 				for (int i = 0; i < count; i++)
 				{
 					Instance.CreateShootingStar(1, 1, Vector2.Empty);
@@ -638,7 +638,7 @@ namespace Starcatcher
 			this.TimeToNextStar--;
 			if (this.TimeToNextStar < 0 && Instance.StarList.Count < 10)
 			{
-				this.TimeToNextStar = (int)(Cleanbox.RandomNo() * 30 + Instance.StarList.Count * 2 + 10);
+				this.TimeToNextStar = (int)(MathHelper.RandomNo() * 30 + Instance.StarList.Count * 2 + 10);
 				Instance.CreateRandomStar(Instance.FindUnoccupiedStarPosition(new Vector2(Instance.HorizontalRandom(), Instance.VerticalSkyRandom())));
 			}
 
@@ -749,11 +749,11 @@ namespace Starcatcher
 
 		public float HorizontalRandom()
 		{
-			return Cleanbox.RandomNo() * 800.0f * 0.8f + 800.0f * 0.1f;
+			return MathHelper.RandomNo() * 800.0f * 0.8f + 800.0f * 0.1f;
 		}
 		public float VerticalSkyRandom()
 		{
-			return Cleanbox.RandomNo() * 480.0f * 0.6f + 24.0f;
+			return MathHelper.RandomNo() * 480.0f * 0.6f + 24.0f;
 		}
 
         private static float groundlevel = 0.0f;

@@ -19,7 +19,7 @@ namespace TDBase
     /// <summary>
     /// This class wrap all XNA functions that are used in TD (math functions)
     /// </summary>
-    public static class Cleanbox
+    public static class MathHelper
     {
         static Random RandomNumberGenerator = new Random();
         public static float RandomNo()

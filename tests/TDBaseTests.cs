@@ -6,31 +6,31 @@ using TDBase;
 using Xunit;
 
 /// <summary>
-/// The TDBase library's rules that the game rests on: Cleanbox's geometry, the screen stack, UI routing.
+/// The TDBase library's rules that the game rests on: MathHelper's geometry, the screen stack, UI routing.
 /// </summary>
 public class TDBaseTests
 {
     [Fact]
-    public void CleanboxGeometry()
+    public void MathHelperGeometry()
     {
         List<Vector2> square = new List<Vector2> { new Vector2(0, 0), new Vector2(10, 0), new Vector2(10, 10), new Vector2(0, 10) };
-        Assert.True(Cleanbox.PointInPoly(new Vector2(5, 5), square));
-        Assert.False(Cleanbox.PointInPoly(new Vector2(15, 5), square));
-        Assert.False(Cleanbox.PointInPoly(new Vector2(5, 5), square.GetRange(0, 2)));
+        Assert.True(MathHelper.PointInPoly(new Vector2(5, 5), square));
+        Assert.False(MathHelper.PointInPoly(new Vector2(15, 5), square));
+        Assert.False(MathHelper.PointInPoly(new Vector2(5, 5), square.GetRange(0, 2)));
 
-        Assert.True(Cleanbox.Within(new Vector2(10, 0), new Vector2(0, 0), new Vector2(10, 10)));
-        Assert.False(Cleanbox.Within(new Vector2(5, 11), new Vector2(0, 0), new Vector2(10, 10)));
-        Assert.False(Cleanbox.Within(-1, 5, 0, 0, 10, 10));
-        Assert.True(Cleanbox.InRange(new Vector2(0, 0), new Vector2(3, 3), 5));
-        Assert.False(Cleanbox.InRange(new Vector2(0, 0), new Vector2(3, 4), 5));
+        Assert.True(MathHelper.Within(new Vector2(10, 0), new Vector2(0, 0), new Vector2(10, 10)));
+        Assert.False(MathHelper.Within(new Vector2(5, 11), new Vector2(0, 0), new Vector2(10, 10)));
+        Assert.False(MathHelper.Within(-1, 5, 0, 0, 10, 10));
+        Assert.True(MathHelper.InRange(new Vector2(0, 0), new Vector2(3, 3), 5));
+        Assert.False(MathHelper.InRange(new Vector2(0, 0), new Vector2(3, 4), 5));
 
-        Assert.True(Cleanbox.Intersect_2DLines(0, 0, 10, 10, 0, 10, 10, 0));
-        Assert.False(Cleanbox.Intersect_2DLines(0, 0, 10, 0, 0, 5, 10, 5));
-        Assert.False(Cleanbox.Intersect_2DLines(0, 0, 10, 10, 10, 10, 20, 0));
-        Vector2 crossing = Cleanbox.Intersect_2DLinesPoint(0, 0, 10, 10, 0, 10, 10, 0);
+        Assert.True(MathHelper.Intersect_2DLines(0, 0, 10, 10, 0, 10, 10, 0));
+        Assert.False(MathHelper.Intersect_2DLines(0, 0, 10, 0, 0, 5, 10, 5));
+        Assert.False(MathHelper.Intersect_2DLines(0, 0, 10, 10, 10, 10, 20, 0));
+        Vector2 crossing = MathHelper.Intersect_2DLinesPoint(0, 0, 10, 10, 0, 10, 10, 0);
         Assert.Equal(5f, crossing.X, 3);
         Assert.Equal(5f, crossing.Y, 3);
-        Assert.Equal(Vector2.Empty, Cleanbox.Intersect_2DLinesPoint(0, 0, 1, 1, 0, 10, 10, 0));
+        Assert.Equal(Vector2.Empty, MathHelper.Intersect_2DLinesPoint(0, 0, 1, 1, 0, 10, 10, 0));
     }
 
     private class CountingScreen : ScreenBase
