@@ -112,11 +112,11 @@ namespace Starcatcher
         {
             LoadAlphaTexture(explosiontype + "Texture", imagefilename);
             FastAlphaImageObject obj = CreateFastAlphaImageObject(explosiontype + "Texture", Vector2.Empty, renderqueue);
-            AnimatedEffect ebenstar = EffectManager.CreateEffect(explosiontype, obj, renderqueue);
+            AnimatedEffect effect = EffectManager.CreateEffect(explosiontype, obj, renderqueue);
             AnimationSet set = new AnimationSet(columns, rows);
             Animation anim = set.CreateAnimation(explosiontype, 0, frames, duration);
             anim.IsLooping = false;
-            ebenstar.Add(new AnimationController(anim));
+            effect.Add(new AnimationController(anim));
         }
 
     }

@@ -436,9 +436,9 @@ namespace Starcatcher
             {
                 int actualReward = score.AddScore(rewardPoints);
 
-                TextRise t1 = World.Instance.CreateTextRise("+" + actualReward, averagePosition, 8);
+                TextRise scoreText = World.Instance.CreateTextRise("+" + actualReward, averagePosition, 8);
 
-                t1.Life = 50 + (actualReward / 20);
+                scoreText.Life = 50 + (actualReward / 20);
                 if (score.TimerBarCountdown > 1.0f)
                     score.TimerBarCountdown = 1.0f;
             }

@@ -486,8 +486,8 @@ namespace Starcatcher
 
 			for (int i = 0; i < 10; i++)
 			{
-                Star blah = Instance.CreateRandomStar(new Vector2(Instance.HorizontalRandom(), Instance.VerticalSkyRandom()));
-				blah.NewlyAppeared = 1;
+                Star star = Instance.CreateRandomStar(new Vector2(Instance.HorizontalRandom(), Instance.VerticalSkyRandom()));
+				star.NewlyAppeared = 1;
 			}
 
             Instance.CreateVillager(0, new Vector2(Instance.HorizontalRandom(), Instance.GroundLevel() + 0));

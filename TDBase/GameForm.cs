@@ -310,8 +310,8 @@ namespace TDBase
             IntPtr Handle = IntPtr.Zero;
             try
             { 
-                string AppGuid = Assembly.GetExecutingAssembly().GetName().Name;
-                Handle = CreateMutex(IntPtr.Zero, true, AppGuid);
+                string mutexName = Assembly.GetExecutingAssembly().GetName().Name;
+                Handle = CreateMutex(IntPtr.Zero, true, mutexName);
                 int ERROR_ALREADY_EXISTS = 183;
 
                 if (Marshal.GetLastWin32Error() != ERROR_ALREADY_EXISTS)

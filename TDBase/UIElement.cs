@@ -78,7 +78,7 @@ namespace TDBase
         public MouseEventHandler MouseEnter;
         public MouseEventHandler MouseLeave;
 
-        private List<UIElement> childrens_ = new List<UIElement>();
+        private List<UIElement> children_ = new List<UIElement>();
 
         public UIElement(float width, float height)
         {
@@ -88,7 +88,7 @@ namespace TDBase
 
         public void AddChild(UIElement element)
         {
-            childrens_.Add(element);
+            children_.Add(element);
             element.Parent = this;
         }
 
@@ -102,7 +102,7 @@ namespace TDBase
 
         public virtual void Draw()
         {
-            foreach(UIElement child in childrens_)
+            foreach(UIElement child in children_)
             {
                 if (child.IsVisible)
                 {
@@ -115,11 +115,11 @@ namespace TDBase
         {
             //Find which component is on top of the current click
             bool clickedOnChild = false;
-            for(int i = childrens_.Count-1; i>=0; i--)
+            for(int i = children_.Count-1; i>=0; i--)
             {
-                if (childrens_[i].IsEnable && childrens_[i].Contains(e.X, e.Y))
+                if (children_[i].IsEnable && children_[i].Contains(e.X, e.Y))
                 {
-                    childrens_[i].OnMouseMove(e);
+                    children_[i].OnMouseMove(e);
                     clickedOnChild = true;
                     break;
                 }
@@ -135,11 +135,11 @@ namespace TDBase
         {
             //Find which component is on top of the current click
             bool clickedOnChild = false;
-            for (int i = childrens_.Count - 1; i >= 0; i--)
+            for (int i = children_.Count - 1; i >= 0; i--)
             {
-                if (childrens_[i].IsEnable && childrens_[i].Contains(e.X, e.Y))
+                if (children_[i].IsEnable && children_[i].Contains(e.X, e.Y))
                 {
-                    childrens_[i].OnMouseUp(e);
+                    children_[i].OnMouseUp(e);
                     clickedOnChild = true;
                     break;
                 }
@@ -155,11 +155,11 @@ namespace TDBase
         {
             //Find which component is on top of the current click
             bool clickedOnChild = false;
-            for (int i = childrens_.Count - 1; i >= 0; i--)
+            for (int i = children_.Count - 1; i >= 0; i--)
             {
-                if (childrens_[i].IsEnable && childrens_[i].Contains(e.X, e.Y))
+                if (children_[i].IsEnable && children_[i].Contains(e.X, e.Y))
                 {
-                    childrens_[i].OnMouseDown(e);
+                    children_[i].OnMouseDown(e);
                     clickedOnChild = true;
                     break;
                 }
@@ -175,11 +175,11 @@ namespace TDBase
         {
             //Find which component is on top of the current click
             bool clickedOnChild = false;
-            for (int i = childrens_.Count - 1; i >= 0; i--)
+            for (int i = children_.Count - 1; i >= 0; i--)
             {
-                if (childrens_[i].IsEnable && childrens_[i].Contains(e.X, e.Y))
+                if (children_[i].IsEnable && children_[i].Contains(e.X, e.Y))
                 {
-                    childrens_[i].OnDoubleClick(e);
+                    children_[i].OnDoubleClick(e);
                     clickedOnChild = true;
                     break;
                 }

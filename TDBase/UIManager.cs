@@ -97,18 +97,18 @@ namespace TDBase
                     elementOnClick = elements_[i];
                     elementOnClick.OnMouseDown(e);
                     HandleMouseEnter(elementOnClick, e);
-                    int ticksSinceLastClick = Environment.TickCount;
+                    int clickTime = Environment.TickCount;
                     if (lastClickElement_ == elementOnClick)
                     {
-                        int ticks = ticksSinceLastClick - lastClickTime_;
+                        int ticks = clickTime - lastClickTime_;
                         if (ticks < 500)
                         {
                             elementOnClick.OnDoubleClick(e);
-                            ticksSinceLastClick -= 500; //a third click starts a new pair
+                            clickTime -= 500; //a third click starts a new pair
                         }
                     }
                     lastClickElement_ = elementOnClick;
-                    lastClickTime_ = ticksSinceLastClick;
+                    lastClickTime_ = clickTime;
                     break;
                 }
             }

@@ -51,16 +51,16 @@ namespace TDGapiDraw
 
        public void Update()
        {
-          LinkedListNode<AnimatedEffect> effect = playingEffects_.First;
-          while (effect != null)
+          LinkedListNode<AnimatedEffect> node = playingEffects_.First;
+          while (node != null)
           {
-             LinkedListNode<AnimatedEffect> prevNode = effect;
-             effect = effect.Next;
-             if (prevNode.Value.IsCompleted)
+             LinkedListNode<AnimatedEffect> current = node;
+             node = node.Next;
+             if (current.Value.IsCompleted)
              {
-               sceneManager_.RemoveGraphicsObject(prevNode.Value.GraphicsObject);
-               prevNode.Value.GraphicsObject = null;
-                playingEffects_.Remove(prevNode);
+               sceneManager_.RemoveGraphicsObject(current.Value.GraphicsObject);
+               current.Value.GraphicsObject = null;
+                playingEffects_.Remove(current);
              }
           }
        }

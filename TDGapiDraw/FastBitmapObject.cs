@@ -8,15 +8,15 @@ namespace TDGapiDraw
         private BltFastOptions option_;
         private BltFastFX bltFastEffect_ = new BltFastFX();
         public bool IsFlipped;
-        private GapiSurface flipedSurface_;
+        private GapiSurface flippedSurface_;
  
         public FastBitmapObject(SceneManager sceneManager, GapiSurface surface) :
             base(sceneManager, surface)
         { }
-        public FastBitmapObject(SceneManager sceneManager, GapiSurface surface, GapiSurface flipedSurface) :
+        public FastBitmapObject(SceneManager sceneManager, GapiSurface surface, GapiSurface flippedSurface) :
             base(sceneManager, surface)
         {
-            this.flipedSurface_ = flipedSurface;
+            this.flippedSurface_ = flippedSurface;
         }
         public FastBitmapObject(SceneManager sceneManager, string fileName, int width, int height) :
             base(sceneManager, fileName, width, height)
@@ -26,7 +26,7 @@ namespace TDGapiDraw
         {
             if (IsFlipped) {
                 GraphicsSystem.Display.BackBuffer.BltFast(
-                    destRect.Left, destRect.Top, flipedSurface_, (Rectangle)srcRect, option_, ref bltFastEffect_);
+                    destRect.Left, destRect.Top, flippedSurface_, (Rectangle)srcRect, option_, ref bltFastEffect_);
             }
             else {
                 GraphicsSystem.Display.BackBuffer.BltFast(
@@ -38,8 +38,8 @@ namespace TDGapiDraw
         {
             base.SetColorKey(color);
             this.option_ |= BltFastOptions.SRC_COLOR_KEY;
-            if (this.flipedSurface_ != null) {
-                this.flipedSurface_.ColorKey = color;
+            if (this.flippedSurface_ != null) {
+                this.flippedSurface_.ColorKey = color;
             }
         }
     }

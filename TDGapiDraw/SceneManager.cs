@@ -39,13 +39,13 @@ namespace TDGapiDraw
         {
             LinkedListNode<Animatable> node = animatables_.First;
             while (node != null) {
-                LinkedListNode<Animatable> next = node;
+                LinkedListNode<Animatable> current = node;
                 node = node.Next;
-                if (next.Value.Enabled) {
-                    next.Value.Update(timeElapsed);
+                if (current.Value.Enabled) {
+                    current.Value.Update(timeElapsed);
                 }
-                if (next.Value.IsCompleted) {
-                    animatables_.Remove(next);
+                if (current.Value.IsCompleted) {
+                    animatables_.Remove(current);
                 }
             }
         }
