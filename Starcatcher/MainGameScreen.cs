@@ -215,8 +215,7 @@ namespace Starcatcher
 
 		public void GameOver(bool allobjectivescompleted)
 		{
-			int score = Scoring.Score;
-			SCGame.AddHighScore(score);
+			SCGame.AddHighScore(Scoring.Score);
 
 			World.Instance.ClearText ();
 
@@ -313,7 +312,7 @@ namespace Starcatcher
 
 		public override void OnMouseMove(MouseEventArgs e)
 		{	
-			base.OnMouseMove(e);;
+			base.OnMouseMove(e);
 
 			MousePos = new Vector2(e.X, e.Y);
 

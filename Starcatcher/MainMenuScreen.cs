@@ -37,7 +37,7 @@ namespace Starcatcher
                 base.IsEnable = value;
                 if (value)
                 {
-                    UIManager.IsVisible = true; ;
+                    UIManager.IsVisible = true;
                 }
             }
         }

@@ -55,7 +55,7 @@ namespace Starcatcher
 				
 				if (GrabbedVillie.Velocity.LengthSq() > 100)
 				{
-					GrabbedVillie.Velocity *= 10/(float)Math.Sqrt((double)GrabbedVillie.Velocity.LengthSq());
+					GrabbedVillie.Velocity *= 10/(float)Math.Sqrt(GrabbedVillie.Velocity.LengthSq());
 				}
 				
 				PreviousMousePos = MainGameScreen.MousePos;

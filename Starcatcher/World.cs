@@ -533,7 +533,7 @@ namespace Starcatcher
 				{
 					for (int i = 0; i < 2; i++)
 					{
-						Objective[i] = (int)(MathHelper.RandomNo() * 3 * 1);
+						Objective[i] = (int)(MathHelper.RandomNo() * 3);
 						if (Objectives > 0)
 						{
 							if (ObjectiveStar[i] != null)

@@ -27,12 +27,12 @@ namespace TDBase
 
         public static int GetAbsWidth(float relWidth)
         {
-            return (int)((float)(relWidth) * ScreenWidth);
+            return (int)(relWidth * ScreenWidth);
         }
 
         public static int GetAbsHeight(float relHeight)
         {
-            return (int)((float)(relHeight) * ScreenHeight);
+            return (int)(relHeight * ScreenHeight);
         }
 
         List<ScreenBase> managedScreen_ = new List<ScreenBase>();

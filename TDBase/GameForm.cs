@@ -202,7 +202,7 @@ namespace TDBase
                 {
                     if (logicTime_ < TimePerFrame) break;
                     logicTime_ -= TimePerFrame; 
-                    GameBase.Update(TimeSpan.FromMilliseconds((double)TimePerFrame));
+                    GameBase.Update(TimeSpan.FromMilliseconds(TimePerFrame));
                     shouldInvalidate = true;
                 }
                 if (logicTime_ > 1000)
@@ -224,7 +224,7 @@ namespace TDBase
             int deltaTime = curTime - previousDrawTime_;
             previousDrawTime_ = curTime;
 
-            GameBase.Draw(TimeSpan.FromMilliseconds((double)deltaTime));
+            GameBase.Draw(TimeSpan.FromMilliseconds(deltaTime));
             
         }
 

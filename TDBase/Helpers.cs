@@ -54,7 +54,7 @@ namespace TDBase
         public static bool InRange(Vector2 a, Vector2 b, float range)
         {
             float distSquared = Dist2DSquared(a, b);
-            return distSquared < range * range; ;
+            return distSquared < range * range;
         }
 
         public static bool Within(Vector2 testpoint, Vector2 topleft, Vector2 bottomright)
