@@ -26,7 +26,7 @@ namespace Starcatcher
             int colorsSelected = 0;
 
             //Shapes of stars selected
-            int[] shapeCount = new int[5];
+            int[] shapeCount = new int[(int)StarShapes.Count];
             int shapesSelected = 0;
 
             //Last selected star color
@@ -181,7 +181,7 @@ namespace Starcatcher
                 {
                     bool sameShape = true;
                     int comparison = 0;
-                    for (int j = 0; j < 5; j++)
+                    for (int j = 0; j < (int)StarShapes.Count; j++)
                     {
                         if (shapeCount[j] > 0)
                         {
@@ -268,7 +268,7 @@ namespace Starcatcher
             {
                 ComboLogger.Instance.AddCombo("Primary", 1);
                 World.Instance.CreateTextRise("PRIMARY!", averagePosition - effectiveNorm * 40 * effectiveYOffset, 12);
-                World.Instance.CreateStar(6, (int)(MathHelper.RandomNo() * 5), averagePosition);
+                World.Instance.CreateStar((int)StarTypeEnum.White, (int)(MathHelper.RandomNo() * (int)StarShapes.Count), averagePosition);
                 rewardPoints += 200;
                 effectiveYOffset++;
             }
@@ -277,7 +277,7 @@ namespace Starcatcher
             {
                 ComboLogger.Instance.AddCombo("Secondary", 1);
                 World.Instance.CreateTextRise("SECONDARY!", averagePosition - effectiveNorm * 40 * effectiveYOffset, 12);
-                World.Instance.CreateStar(6, (int)(MathHelper.RandomNo() * 5), averagePosition);
+                World.Instance.CreateStar((int)StarTypeEnum.White, (int)(MathHelper.RandomNo() * (int)StarShapes.Count), averagePosition);
                 rewardPoints += 200;
                 effectiveYOffset++;
             }
@@ -286,8 +286,8 @@ namespace Starcatcher
             {
                 ComboLogger.Instance.AddCombo("SuperRainbow", 1);
                 World.Instance.CreateTextRise("SUPER RAINBOW!", averagePosition - effectiveNorm * 40 * effectiveYOffset, 12);
-                World.Instance.CreateStar(6, (int)(MathHelper.RandomNo() * 5), averagePosition + MathHelper.RandomOffset2D(50));
-                World.Instance.CreateStar(6, (int)(MathHelper.RandomNo() * 5), averagePosition + MathHelper.RandomOffset2D(50));
+                World.Instance.CreateStar((int)StarTypeEnum.White, (int)(MathHelper.RandomNo() * (int)StarShapes.Count), averagePosition + MathHelper.RandomOffset2D(50));
+                World.Instance.CreateStar((int)StarTypeEnum.White, (int)(MathHelper.RandomNo() * (int)StarShapes.Count), averagePosition + MathHelper.RandomOffset2D(50));
                 rewardPoints += 1000;
                 effectiveYOffset++;
             }
@@ -295,8 +295,8 @@ namespace Starcatcher
             {
                 ComboLogger.Instance.AddCombo("UltimateRainbow", 1);
                 World.Instance.CreateTextRise("ULTIMATE RAINBOW!", averagePosition - effectiveNorm * 40 * effectiveYOffset, 12);
-                World.Instance.CreateStar(6, (int)(MathHelper.RandomNo() * 5), averagePosition + MathHelper.RandomOffset2D(50));
-                World.Instance.CreateStar(6, (int)(MathHelper.RandomNo() * 5), averagePosition + MathHelper.RandomOffset2D(50));
+                World.Instance.CreateStar((int)StarTypeEnum.White, (int)(MathHelper.RandomNo() * (int)StarShapes.Count), averagePosition + MathHelper.RandomOffset2D(50));
+                World.Instance.CreateStar((int)StarTypeEnum.White, (int)(MathHelper.RandomNo() * (int)StarShapes.Count), averagePosition + MathHelper.RandomOffset2D(50));
                 rewardPoints += 1500;
                 effectiveYOffset++;
             }
@@ -307,7 +307,7 @@ namespace Starcatcher
                 ComboLogger.Instance.AddCombo("RedBlue", 1);
                 ComboLogger.Instance.AddCombo("PrimaryCombine", 1);
                 ComboLogger.Instance.AddCombo("Combine", 1);
-                World.Instance.CreateStar(4, (int)(MathHelper.RandomNo() * 5), averagePosition);
+                World.Instance.CreateStar((int)StarTypeEnum.Magenta, (int)(MathHelper.RandomNo() * (int)StarShapes.Count), averagePosition);
                 colorBonus = true;
             }
             //Red + Green = Yellow
@@ -316,7 +316,7 @@ namespace Starcatcher
                 ComboLogger.Instance.AddCombo("RedGreen", 1);
                 ComboLogger.Instance.AddCombo("PrimaryCombine", 1);
                 ComboLogger.Instance.AddCombo("Combine", 1);
-                World.Instance.CreateStar(5, (int)(MathHelper.RandomNo() * 5), averagePosition);
+                World.Instance.CreateStar((int)StarTypeEnum.Yellow, (int)(MathHelper.RandomNo() * (int)StarShapes.Count), averagePosition);
                 colorBonus = true;
             }
             //Blue + Green = Cyan
@@ -325,7 +325,7 @@ namespace Starcatcher
                 ComboLogger.Instance.AddCombo("BlueGreen", 1);
                 ComboLogger.Instance.AddCombo("PrimaryCombine", 1);
                 ComboLogger.Instance.AddCombo("Combine", 1);
-                World.Instance.CreateStar(3, (int)(MathHelper.RandomNo() * 5), averagePosition);
+                World.Instance.CreateStar((int)StarTypeEnum.Cyan, (int)(MathHelper.RandomNo() * (int)StarShapes.Count), averagePosition);
                 colorBonus = true;
             }
             //Cyan + Magenta = Blue
@@ -334,25 +334,25 @@ namespace Starcatcher
                 ComboLogger.Instance.AddCombo("CyanMagenta", 1);
                 ComboLogger.Instance.AddCombo("SecondaryCombine", 1);
                 ComboLogger.Instance.AddCombo("Combine", 1);
-                World.Instance.CreateStar(2, (int)(MathHelper.RandomNo() * 5), averagePosition);
+                World.Instance.CreateStar((int)StarTypeEnum.Blue, (int)(MathHelper.RandomNo() * (int)StarShapes.Count), averagePosition);
                 colorBonus = true;
             }
-            //Magenta + Yellow = Green
+            //Magenta + Yellow = Red
             if (colorCount[0] == 0 && colorCount[1] == 0 && colorCount[2] == 0 && colorCount[3] == 0 && colorCount[4] == 1 && colorCount[5] == 1 && colorCount[6] == 0 && colorCount[7] == 0)
             {
                 ComboLogger.Instance.AddCombo("YellowMagenta", 1);
                 ComboLogger.Instance.AddCombo("SecondaryCombine", 1);
                 ComboLogger.Instance.AddCombo("Combine", 1);
-                World.Instance.CreateStar(0, (int)(MathHelper.RandomNo() * 5), averagePosition);
+                World.Instance.CreateStar((int)StarTypeEnum.Red, (int)(MathHelper.RandomNo() * (int)StarShapes.Count), averagePosition);
                 colorBonus = true;
             }
-            //Yellow + Cyan = Red
+            //Yellow + Cyan = Green
             if (colorCount[0] == 0 && colorCount[1] == 0 && colorCount[2] == 0 && colorCount[3] == 1 && colorCount[4] == 0 && colorCount[5] == 1 && colorCount[6] == 0 && colorCount[7] == 0)
             {
                 ComboLogger.Instance.AddCombo("YellowCyan", 1);
                 ComboLogger.Instance.AddCombo("SecondaryCombine", 1);
                 ComboLogger.Instance.AddCombo("Combine", 1);
-                World.Instance.CreateStar(1, (int)(MathHelper.RandomNo() * 5), averagePosition);
+                World.Instance.CreateStar((int)StarTypeEnum.Green, (int)(MathHelper.RandomNo() * (int)StarShapes.Count), averagePosition);
                 colorBonus = true;
             }
 

@@ -265,10 +265,10 @@ namespace Starcatcher
 		public Star CreateRandomStar(Vector2 position)
 		{
 			int Type = 0;
-			int Shape = (int)(MathHelper.RandomNo() * 5);
-			if (Shape == 5)
+			int Shape = (int)(MathHelper.RandomNo() * (int)StarShapes.Count);
+			if (Shape == (int)StarShapes.Count)
 			{
-				Shape = 4;
+				Shape = (int)StarShapes.EightPoint;
 			}
 
 			int temp = (int)(MathHelper.RandomNo() * 100);
@@ -479,7 +479,7 @@ namespace Starcatcher
 			for (int i = 0; i < 3; i++)
 			{
                 Instance.CreateFutureStar((int)(MathHelper.RandomNo() * 7),
-                                        (int)(MathHelper.RandomNo() * 5),
+                                        (int)(MathHelper.RandomNo() * (int)StarShapes.Count),
 										new Vector2(Instance.HorizontalRandom(),
 													Instance.VerticalSkyRandom()));
 			}
@@ -490,7 +490,7 @@ namespace Starcatcher
 				star.NewlyAppeared = 1;
 			}
 
-            Instance.CreateVillager(0, new Vector2(Instance.HorizontalRandom(), Instance.GroundLevel() + 0));
+            Instance.CreateVillager((int)Villagers.Farmer, new Vector2(Instance.HorizontalRandom(), Instance.GroundLevel()));
 
 			Instance.Objectives = 16;
 			this.ScrambleObjective();
