@@ -15,7 +15,7 @@ using Xunit;
 using ScreenOrientation = Microsoft.WindowsCE.Forms.ScreenOrientation;
 
 /// <summary>
-/// One test a job of the game, played through its form with the mouse and keys.
+/// One test for each thing the game does, played through its form with the mouse and keys.
 /// </summary>
 public class GameJobTests
 {

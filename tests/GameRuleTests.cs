@@ -5,7 +5,7 @@ using Starcatcher;
 using Xunit;
 
 /// <summary>
-/// The rules the game's jobs rest on: what a lasso earns, score levels, high scores.
+/// The rules the game's play rests on: what a lasso earns, score levels, high scores.
 /// </summary>
 public class GameRuleTests
 {
